@@ -25,8 +25,7 @@ namespace CM_AVT
         List<CameraUserDate> m_ListUserDate = new List<CameraUserDate>();
 
         /// <summary>
-        /// Besides describing the driver, this loads the settings of six camera slots, and each
-        /// call appends six more entries.
+        /// Besides describing the driver, this loads the settings of the six camera slots anew.
         /// </summary>
         public override CameraInfoEx GetCameraName()
         {
@@ -36,6 +35,7 @@ namespace CM_AVT
             camInfo.m_SoftVER = "1.0.0";
             camInfo.m_WriteName = "XZ";
             camInfo.m_ChangeTime = "2021-09-29";
+            m_ListUserDate.Clear();
             for (int i = 0; i < 6; i++)
             {
                 CameraUserDate cameraUserDate= new CameraUserDate();
