@@ -46,38 +46,43 @@ public class XProfIniFile_CameraPara
     public int ReadInt(string section, string key, int defaultValue)
     {
         string[] lines = Lines;
-        int line = FindKey(lines, section, key);
+        int line = FindKey(lines, section, key, out _);
         return line >= 0 && int.TryParse(lines[line].Substring(lines[line].IndexOf('=') + 1), out int value) ? value : defaultValue;
     }
 
     public void WriteInt(string section, string key, int value)
     {
         List<string> lines = new(Lines);
-        int line = FindKey(lines, section, key);
+        int line = FindKey(lines, section, key, out int end);
         if (line < 0)
         {
-            line = lines.IndexOf("[" + section + "]") + 1;
-            if (line == 0)
+            if (end < 0)
             {
                 lines.Add("[" + section + "]");
-                line = lines.Count;
+                end = lines.Count;
             }
-            lines.Insert(line, "");
+            lines.Insert(line = end, "");
         }
         lines[line] = key + "=" + value;
         File.WriteAllLines(m_Path, lines);
     }
 
-    private static int FindKey(IList<string> lines, string section, string key)
+    // The key's line, else -1; end: where the section ends, -1 if there is none.
+    private static int FindKey(IList<string> lines, string section, string key, out int end)
     {
         string current = null;
+        end = -1;
         for (int i = 0; i < lines.Count; i++)
         {
             string line = lines[i].Trim();
             current = line.StartsWith("[") ? line : current;
-            if (current == "[" + section + "]" && line.Split('=')[0].Trim() == key)
+            if (current == "[" + section + "]")
             {
-                return i;
+                end = i + 1;
+                if (line.Split('=')[0].Trim() == key)
+                {
+                    return i;
+                }
             }
         }
         return -1;

@@ -15,7 +15,7 @@ public class Form_CameraPara : Form
         Text = "AVT";
         for (int i = 0; i < 6; i++)
         {
-            CameraUserDate cameraUserDate = new CameraUserDate();
+            CameraUserDate cameraUserDate = new();
             cameraUserDate.LoadCameraUserDate(i);
             m_CheckedListBox.Items.Add("Open" + i, cameraUserDate.Open);
             m_CheckedListBox.Items.Add("RX" + i, cameraUserDate.RX);

@@ -10,7 +10,7 @@ public class VimbaHelper
 {
     private Vimba m_Vimba;
 
-    public List<Camera> CameraList => new List<Camera>(m_Vimba.Cameras);
+    public List<Camera> CameraList => new(m_Vimba.Cameras);
 
     public void Startup()
     {

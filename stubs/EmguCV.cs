@@ -38,7 +38,6 @@ namespace Emgu.CV.CvEnum
 
 namespace Emgu.CV.Reg
 {
-    // Empty: only a using directive names this namespace.
     public class Placeholder
     {
     }

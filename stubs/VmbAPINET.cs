@@ -76,8 +76,8 @@ public class Camera
     public void AcquireSingleImage(ref Frame frame, uint timeout)
     {
         byte[] file = File.ReadAllBytes(m_File);
-        Match header = Regex.Match(Encoding.ASCII.GetString(file), @"^P5(?:\s|#.*\n)+(\d+)(?:\s|#.*\n)+(\d+)(?:\s|#.*\n)+(\d+)\s");
-        if (!IsOpenedByThis || !header.Success || int.Parse(header.Groups[3].Value) > 255)
+        Match header = Regex.Match(Encoding.ASCII.GetString(file), @"^P5(?:\s|#.*\n)+(\d+)(?:\s|#.*\n)+(\d+)(?:\s|#.*\n)+\d+\s");
+        if (!IsOpenedByThis || !header.Success)
         {
             throw new InvalidOperationException(Id + ": not opened, or no 8-bit PGM");
         }
