@@ -76,7 +76,7 @@ public class XProfIniFile_CameraPara
         {
             string line = lines[i].Trim();
             current = line.StartsWith("[") ? line : current;
-            if (current == "[" + section + "]")
+            if (current == "[" + section + "]" && line.Length > 0)
             {
                 end = i + 1;
                 if (line.Split('=')[0].Trim() == key)
