@@ -73,8 +73,9 @@ namespace CM_AVT
                         AVT.VmbAPINET.Camera camera = cameras[i];
                         VmbAccessModeType accessModes = camera.PermittedAccess;
                         // A camera is opened only when full access is permitted; otherwise it is
-                        // skipped silently and stays closed even though its setting says open.
-                        if ((accessModes & VmbAccessModeType.VmbAccessModeFull) == VmbAccessModeType.VmbAccessModeFull)
+                        // skipped and its slot turned off.
+                        m_ListUserDate[i].Open = (accessModes & VmbAccessModeType.VmbAccessModeFull) == VmbAccessModeType.VmbAccessModeFull;
+                        if (m_ListUserDate[i].Open)
                         {
                             cameraID = camera.Id;
                             camera.Open(VmbAccessModeType.VmbAccessModeFull);
@@ -159,7 +160,7 @@ namespace CM_AVT
             {
                 CL_LogNote.Class_Note.Instance.ShowNote_Error("取图" + ex.ToString());
 
-                Form_Output.Instance.ShowTexts("取图异常" + m_outImg_Arr.Length);
+                Form_Output.Instance.ShowTexts("取图异常" + m_outImg_Arr?.Length);
                 MessageBox.Show("InitCameraDevice" + ex.ToString());
                 // On failure the caller gets null rather than the last good image.
                 return null;

@@ -11,7 +11,6 @@ namespace AVT.VmbAPINET;
 [Flags]
 public enum VmbAccessModeType
 {
-    VmbAccessModeNone = 0,
     VmbAccessModeFull = 1,
     VmbAccessModeRead = 2
 }
@@ -58,7 +57,7 @@ public class Camera
     public string Id => Path.GetFileNameWithoutExtension(m_File);
     public Dictionary<string, Feature> Features => s_Features.TryGetValue(m_File, out var features) ? features : s_Features[m_File] = new() { { "ExposureTime", new() } };
     public VmbAccessModeType PermittedAccess => s_Openers.ContainsKey(m_File) ? VmbAccessModeType.VmbAccessModeRead : VmbAccessModeType.VmbAccessModeFull | VmbAccessModeType.VmbAccessModeRead;
-    private bool IsOpenedByThis => s_Openers.TryGetValue(m_File, out Camera opener) && opener == this;
+    private string OpenedFile => s_Openers.TryGetValue(m_File, out Camera opener) && opener == this ? m_File : throw new InvalidOperationException(Id + ": not opened");
 
     public void Open(VmbAccessModeType mode)
     {
@@ -67,19 +66,16 @@ public class Camera
 
     public void Close()
     {
-        if (IsOpenedByThis)
-        {
-            s_Openers.Remove(m_File);
-        }
+        s_Openers.Remove(OpenedFile);
     }
 
     public void AcquireSingleImage(ref Frame frame, uint timeout)
     {
-        byte[] file = File.ReadAllBytes(m_File);
+        byte[] file = File.ReadAllBytes(OpenedFile);
         Match header = Regex.Match(Encoding.ASCII.GetString(file), @"^P5(?:\s|#.*\n)+(\d+)(?:\s|#.*\n)+(\d+)(?:\s|#.*\n)+\d+\s");
-        if (!IsOpenedByThis || !header.Success)
+        if (!header.Success)
         {
-            throw new InvalidOperationException(Id + ": not opened, or no 8-bit PGM");
+            throw new InvalidOperationException(Id + ": no 8-bit PGM");
         }
         frame = new Frame { Width = uint.Parse(header.Groups[1].Value), Height = uint.Parse(header.Groups[2].Value) };
         frame.Buffer = new byte[frame.Width * frame.Height];

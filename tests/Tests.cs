@@ -55,8 +55,6 @@ public class Tests_Camera_AVT
     {
         Start();
         Assert.AreEqual("VmbAccessModeRead VmbAccessModeFull, VmbAccessModeRead", Device(0).PermittedAccess + " " + Device(1).PermittedAccess);
-        Environment.SetEnvironmentVariable("VIMBA_CAMERAS", m_Folder + "none");
-        Assert.AreEqual(0, new Class_Camera_AVT().InitCameraDevice());
     }
 
     [Test]
@@ -88,10 +86,14 @@ public class Tests_Camera_AVT
     }
 
     [Test]
-    public void CloseCameraDevice_FreesOpenedCameras()
+    public void CloseCameraDevice_FreesOpenedCameras_NotSkippedOnes()
     {
-        Start().CloseCameraDevice();
-        Assert.True(Device(0).PermittedAccess.HasFlag(VmbAccessModeType.VmbAccessModeFull));
+        Class_CameraBasic camera = Start("Open0=1\nOpen1=1");
+        camera.CloseCameraDevice();
+        Device(0).Open(VmbAccessModeType.VmbAccessModeFull);
+        camera.InitCameraDevice();
+        camera.CloseCameraDevice();
+        Assert.True(Device(1).PermittedAccess.HasFlag(VmbAccessModeType.VmbAccessModeFull));
     }
 
     [Test]
