@@ -143,9 +143,8 @@ namespace CM_AVT
                     return m_outImg_Arr[index];
                 }
                 Form_Output.Instance.ShowTexts("取图相机ID" + cameras[index].Id);
-                byte[] data = null;
                 AVT.VmbAPINET.Frame frame = null;
-                data = vimbaHelper.AcquireSingleImage(cameras[index], cameras[index].Id, out frame);
+                byte[] data = vimbaHelper.AcquireSingleImage(cameras[index], cameras[index].Id, out frame);
 
                 // Builds a single-channel 8-bit image, so the frame data is treated as grayscale
                 // with one byte per pixel, e.g. 1280 x 960 gives 1228800 bytes.
@@ -225,9 +224,9 @@ namespace CM_AVT
         /// </summary>
         public void LoadCameraUserDate(int Index = 0)
         {
-            Open = CL_CCDBasicDataType.XProfIniFile_CameraPara.Instance.ReadInt("Basler_System", "Open" + Index, 0) == 1 ? true : false;
-            RX = CL_CCDBasicDataType.XProfIniFile_CameraPara.Instance.ReadInt("Basler_System", "RX" + Index, 0) == 1 ? true : false;
-            RY = CL_CCDBasicDataType.XProfIniFile_CameraPara.Instance.ReadInt("Basler_System", "RY" + Index, 0) == 1 ? true : false;
+            Open = CL_CCDBasicDataType.XProfIniFile_CameraPara.Instance.ReadInt("Basler_System", "Open" + Index, 0) == 1;
+            RX = CL_CCDBasicDataType.XProfIniFile_CameraPara.Instance.ReadInt("Basler_System", "RX" + Index, 0) == 1;
+            RY = CL_CCDBasicDataType.XProfIniFile_CameraPara.Instance.ReadInt("Basler_System", "RY" + Index, 0) == 1;
             
         }
 
