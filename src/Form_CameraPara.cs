@@ -26,7 +26,7 @@ public class Form_CameraPara : Form
 
     protected override void OnFormClosed(FormClosedEventArgs e)
     {
-        for (int i = 0; i < 18; i++)
+        for (int i = 0; i < m_CheckedListBox.Items.Count; i++)
         {
             XProfIniFile_CameraPara.Instance.WriteInt("Basler_System", (string)m_CheckedListBox.Items[i], m_CheckedListBox.GetItemChecked(i) ? 1 : 0);
         }
