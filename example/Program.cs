@@ -7,7 +7,7 @@ using FormTextShow;
 namespace CM_AVT;
 
 /// <summary>
-/// Does the host's part: each job in turn; the argument is the exposure.
+/// Does the host's part: each call in turn; the argument is the exposure.
 /// </summary>
 internal static class Program
 {

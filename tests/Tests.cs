@@ -10,7 +10,7 @@ using NUnit.Framework;
 namespace CM_AVT.Tests;
 
 /// <summary>
-/// The jobs as the host calls them.
+/// The plug-in as the host calls it.
 /// </summary>
 public class Tests_Camera_AVT
 {
